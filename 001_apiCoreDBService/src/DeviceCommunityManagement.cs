@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using apiCore.Constants;
-using apiCore.DB.Context;
 using apiCore.DB.Models;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;

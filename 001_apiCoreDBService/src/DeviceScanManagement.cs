@@ -1,5 +1,4 @@
 using apiCore.DB.Models;
-using apiCore.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,7 +7,7 @@ using System.Web.Script.Serialization;
 
 namespace apiCore.DBService
 {
-    public class EventLogManagement
+    public partial class EventLogManagement
     {
         public async Task<object> UpdateEvent(dynamic data)
         {
@@ -39,6 +39,7 @@ namespace apiCore.DBService
                 el.IPAddress = device.FirstOrDefault().IPAddress;
                 el.model = device.FirstOrDefault().model;
                 el.MACAddress = device.FirstOrDefault().MACAddress;
+                el.deviceId = device.FirstOrDefault().deviceId;
 
                 var model = new EventEntity();
                 var insert = model.Insert(el);

@@ -8,7 +8,7 @@ using apiCore.DB.Utility;
 
 namespace apiCore.DBService
 {
-    public class EventLogManagement
+    public partial class EventLogManagement
     {
         public async Task<object> GetEventLogByType(dynamic data)
         {

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace apiCore.DBService
 {
-    public class RegisterEventManagement
+    public partial class RegisterEventManagement
     {
 
         public async Task<Object> InsertRegisterEvent(dynamic data)

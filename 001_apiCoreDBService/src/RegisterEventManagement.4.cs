@@ -8,7 +8,7 @@ using System.Net.Mail;
 
 namespace apiCore.DBService
 {
-    public class RegisterEventManagement
+    public partial class RegisterEventManagement
     {
         /// <summary>
         /// Update Register Event Notification

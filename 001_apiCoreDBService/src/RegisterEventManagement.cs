@@ -6,7 +6,7 @@ using apiCore.DB.Models;
 
 namespace apiCore.DBService
 {
-    public class RegisterEventManagement
+    public partial class RegisterEventManagement
     {
         public async Task<object> GetAllRegisteredEventData(dynamic data)
         {

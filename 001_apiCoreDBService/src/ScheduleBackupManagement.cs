@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.Script.Serialization;
 using apiCore.DB.Models;
-using apiCore.QueueService;
 using System.Threading.Tasks;
 namespace apiCore.DBService
 { 

@@ -35,7 +35,7 @@ namespace apiCore.DBService
             {
 
                 var users = new DB.Models.UserManagementEntity().GetAllUser()
-                    .Where(x => (x.username == data.username) && (x.password == DB.Models.Cipher.Encrypt(data.password, "CIPHER_KEY_PLACEHOLDER"))).ToList();
+                    .Where(x => (x.username == data.username) && (x.password == new HashExtensions().aesEncryptBase64(data.password, "CIPHER_KEY_PLACEHOLDER"))).ToList();
 
                 var allUsers = new DB.Models.UserManagementEntity().GetAllUser().ToList();
 
@@ -48,7 +48,7 @@ namespace apiCore.DBService
                         lastName = "Admin",
                         emailId = "admin@company.example",
                         username = "admin",
-                        password = DB.Models.Cipher.Encrypt("admin123", "CIPHER_KEY_PLACEHOLDER"),
+                        password = new HashExtensions().aesEncryptBase64("admin123", "CIPHER_KEY_PLACEHOLDER"),
                         userType = "Admin",
                         readPermission = 1,
                         writePermission = 1,
@@ -64,7 +64,7 @@ namespace apiCore.DBService
                     }
 
                     users = new DB.Models.UserManagementEntity().GetAllUser()
-                        .Where(x => (x.username == data.username) && (x.password == DB.Models.Cipher.Encrypt(data.password, "CIPHER_KEY_PLACEHOLDER"))).ToList();
+                        .Where(x => (x.username == data.username) && (x.password == new HashExtensions().aesEncryptBase64(data.password, "CIPHER_KEY_PLACEHOLDER"))).ToList();
                 }
 
                 var ud = new UserDeatail
@@ -74,7 +74,7 @@ namespace apiCore.DBService
                     lastName = users[0].lastName,
                     emailId = users[0].emailId,
                     username = users[0].username,
-                    password = DB.Models.Cipher.Decrypt(users[0].password, "CIPHER_KEY_PLACEHOLDER"),
+                    password = new HashExtensions().aesDecryptBase64(users[0].password, "CIPHER_KEY_PLACEHOLDER"),
                     userType = users[0].userType,
                     readPermission = users[0].readPermission,
                     writePermission = users[0].writePermission,
@@ -112,7 +112,7 @@ namespace apiCore.DBService
                         lastName = users[i].lastName,
                         emailId = users[i].emailId,
                         username = users[i].username,
-                        password = DB.Models.Cipher.Decrypt(users[i].password, "CIPHER_KEY_PLACEHOLDER"),
+                        password = new HashExtensions().aesDecryptBase64(users[i].password, "CIPHER_KEY_PLACEHOLDER"),
                         userType = users[i].userType,
                         readPermission = users[i].readPermission,
                         writePermission = users[i].writePermission,
@@ -155,7 +155,7 @@ namespace apiCore.DBService
                         lastName = "Admin",
                         emailId = "admin@company.example",
                         username = data.username,
-                        password = DB.Models.Cipher.Encrypt(data.password, "CIPHER_KEY_PLACEHOLDER"),
+                        password = new HashExtensions().aesEncryptBase64(data.password, "CIPHER_KEY_PLACEHOLDER"),
                         userType = data.userType,
                         readPermission = 1,
                         writePermission = 1,
@@ -173,7 +173,7 @@ namespace apiCore.DBService
                     lastName = "Admin",
                     emailId = "admin@company.example",
                     username = data.username,
-                    password = DB.Models.Cipher.Encrypt(data.password, "CIPHER_KEY_PLACEHOLDER"),
+                    password = new HashExtensions().aesEncryptBase64(data.password, "CIPHER_KEY_PLACEHOLDER"),
                     userType = data.userType,
                     readPermission = 1,
                     writePermission = 1,
