@@ -76,10 +76,9 @@ namespace apiCore.DBService
                     // otherwise the group is still created and returned.
                     if (configuration.Count() != 0)
                     {
-                        // Stays empty when the list has no entries yet, so the first id is written
-                        // without a leading comma. Example: "" becomes "5", and "3,4" becomes
-                        // "3,4,5".
-                        string newGroupId = "";
+                        // The first id is written without a leading comma. Example: "" becomes
+                        // "5", and "3,4" becomes "3,4,5".
+                        string newGroupId = group.identity.ToString();
                         string sortedGroupList = configuration.Find(x => x.name == "grouplist").value;
                         if (sortedGroupList != "")
                             newGroupId = string.Format(",{0}", group.identity);
