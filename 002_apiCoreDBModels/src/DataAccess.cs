@@ -14,6 +14,9 @@ namespace apiCore.DB.Utility
     {
         public static string DbPath { get; set; } = Path.Combine(Path.GetDirectoryName(typeof(DataAccess).Assembly.Location), "apiCore.db");
 
+        private static readonly string schema = ReadSchema();
+        private static readonly string[] tables = Regex.Matches(schema, "CREATE TABLE IF NOT EXISTS \"(\\w+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+
         public static bool IsDbExists()
         {
             return File.Exists(DbPath);
@@ -36,7 +39,7 @@ namespace apiCore.DB.Utility
             {
                 using (SQLiteCommand cmd = conn.CreateCommand())
                 {
-                    cmd.CommandText = Schema();
+                    cmd.CommandText = schema;
                     cmd.ExecuteNonQuery();
                 }
             }
@@ -50,7 +53,7 @@ namespace apiCore.DB.Utility
             return conn;
         }
 
-        private static string Schema()
+        private static string ReadSchema()
         {
             using (StreamReader reader = new StreamReader(typeof(DataAccess).Assembly.GetManifestResourceStream("schema.sql")))
             {
@@ -60,17 +63,17 @@ namespace apiCore.DB.Utility
 
         private static bool HasTables(SQLiteConnection conn)
         {
-            List<string> tables = new List<string>();
+            List<string> found = new List<string>();
             using (SQLiteCommand cmd = conn.CreateCommand())
             {
                 cmd.CommandText = "SELECT name FROM sqlite_master WHERE type = 'table'";
                 using (SQLiteDataReader reader = cmd.ExecuteReader())
                 {
                     while (reader.Read())
-                        tables.Add(reader.GetString(0));
+                        found.Add(reader.GetString(0));
                 }
             }
-            return Regex.Matches(Schema(), "CREATE TABLE IF NOT EXISTS \"(\\w+)\"").Cast<Match>().All(m => tables.Contains(m.Groups[1].Value));
+            return tables.All(found.Contains);
         }
     }
 }
