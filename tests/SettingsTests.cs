@@ -142,6 +142,8 @@ namespace apiCore.Tests
             var sort = new GroupListSortManagement();
             var groups = new GroupManagement();
             await sort.GetGroupSortList(null);
+            Assert.Equal(true, await sort.saveGroupSortList(Obj("groupList", null)));
+            Assert.Equal("", Js(await sort.GetGroupSortList(null))["groupList"]);
 
             await groups.AddGroup(Obj("groupName", "a"));
             Assert.Equal("1", Js(await sort.GetGroupSortList(null))["groupList"]);

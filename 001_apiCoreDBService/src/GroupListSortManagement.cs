@@ -88,9 +88,9 @@ namespace apiCore.DBService
                    groupListCustom.configId = configuration.Find(x => x.name == "grouplist").configId;
                    groupListCustom.section = "grouplistsort";
                    groupListCustom.name = "grouplist";
-                   // Convert.ToString turns a missing or null groupList into an empty string
-                   // instead of failing.
-                   groupListCustom.value = Convert.ToString(data.groupList);
+                   // A null groupList is saved as an empty string; a missing one fails in the
+                   // binder and the catch returns null.
+                   groupListCustom.value = Convert.ToString((object)data.groupList);
                    return new ConfigurationEntity().Update(groupListCustom);
               }
               catch (Exception)
