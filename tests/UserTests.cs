@@ -16,10 +16,17 @@ namespace apiCore.Tests
             var users = new UserDetailsManagement();
             Assert.Equal("Admin", Js(await users.GetLoginDetail(Obj("username", "admin", "password", "admin123")))["userType"]);
 
-            long id = ((Results)await users.SaveUserData(Obj("UserId", 0, "username", "op", "password", "pw", "userType", "User", "createdBy", "admin"))).identity;
-            Assert.Equal(true, await users.SaveUserData(Obj("UserId", (int)id, "username", "op", "password", "pw2", "userType", "User", "createdBy", "admin")));
+            long id = ((Results)await users.SaveUserData(Obj("UserId", 0, "firstName", "Ann", "lastName", "Lee", "emailId", "ann@lab", "username", "op",
+                "password", "pw", "userType", "User", "readPermission", 1, "writePermission", 0, "createdBy", "admin"))).identity;
+            UserManagement stored = new UserManagementEntity().GetById(id);
+            stored.createdAt = "1/2/2020";
+            new UserManagementEntity().Update(stored);
+            Assert.Equal(true, await users.SaveUserData(Obj("UserId", (int)id, "firstName", "Ann", "lastName", "Li", "emailId", "ann@lab", "username", "op",
+                "password", "pw2", "userType", "User", "readPermission", 1, "writePermission", 0, "createdBy", "admin")));
 
-            Assert.Equal("User", Js(await users.GetLoginDetail(Obj("username", "op", "password", "pw2")))["userType"]);
+            dynamic op = Js(await users.GetLoginDetail(Obj("username", "op", "password", "pw2")));
+            Assert.Equal(new object[] { "User", "Ann", "Li", "ann@lab", 0, "1/2/2020" },
+                new object[] { op["userType"], op["firstName"], op["lastName"], op["emailId"], op["writePermission"], op["createdAt"] });
             Assert.Equal(2, Js(await users.GetAllUsers(null)).Length);
             Assert.Equal(true, await users.DeleteUser(Obj("UserId", (int)id)));
             Assert.Equal(1, Js(await users.GetAllUsers(null)).Length);

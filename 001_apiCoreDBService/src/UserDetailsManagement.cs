@@ -131,9 +131,9 @@ namespace apiCore.DBService
 
                 return null;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return e;
+                return null;
             }
         }
 
@@ -151,14 +151,14 @@ namespace apiCore.DBService
                 {
                     DB.Models.UserManagement ud = new DB.Models.UserManagement
                     {
-                        firstName = "Admin",
-                        lastName = "Admin",
-                        emailId = "admin@company.example",
+                        firstName = data.firstName,
+                        lastName = data.lastName,
+                        emailId = data.emailId,
                         username = data.username,
                         password = new HashExtensions().aesEncryptBase64(data.password, "CIPHER_KEY_PLACEHOLDER"),
                         userType = data.userType,
-                        readPermission = 1,
-                        writePermission = 1,
+                        readPermission = Convert.ToInt64(data.readPermission),
+                        writePermission = Convert.ToInt64(data.writePermission),
                         createdBy = data.createdBy,
                         createdAt = DateTime.Now.ToShortDateString()
                     };
@@ -169,16 +169,16 @@ namespace apiCore.DBService
                 DB.Models.UserManagement um = new DB.Models.UserManagement
                 {
                     UserId = UserId,
-                    firstName = "Admin",
-                    lastName = "Admin",
-                    emailId = "admin@company.example",
+                    firstName = data.firstName,
+                    lastName = data.lastName,
+                    emailId = data.emailId,
                     username = data.username,
                     password = new HashExtensions().aesEncryptBase64(data.password, "CIPHER_KEY_PLACEHOLDER"),
                     userType = data.userType,
-                    readPermission = 1,
-                    writePermission = 1,
+                    readPermission = Convert.ToInt64(data.readPermission),
+                    writePermission = Convert.ToInt64(data.writePermission),
                     createdBy = data.createdBy,
-                    createdAt = DateTime.Now.ToShortDateString()
+                    createdAt = new DB.Models.UserManagementEntity().GetById(UserId)?.createdAt
                 };
 
                 return new DB.Models.UserManagementEntity().Update(um);
