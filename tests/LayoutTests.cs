@@ -36,6 +36,7 @@ namespace apiCore.Tests
             Assert.Equal(true, await topology.UpdateTopologyLayout(Obj("groupId", 2, "nodes", new object[] { Obj("name", "c", "x", 0, "y", 0) }, "edges", new object[0])));
 
             Assert.Equal(true, await topology.UpdateTopologyLayout(Obj("groupId", 1, "nodes", new object[] { Obj("name", "b", "x", 3, "y", 4) }, "edges", new object[0])));
+            Assert.NotEqual(true, await topology.UpdateTopologyLayout(Obj("groupId", 1, "nodes", new object[] { Obj("name", "d", "x", 5, "y", 6) })));
 
             dynamic first = Js(await topology.GetUserLayouts(Obj("groupId", 1)));
             Assert.Equal("b", first["nodes"][0]["name"]);

@@ -22,19 +22,6 @@ namespace apiCore.DBService
                     return false;
                 List<TopologyNodes> nodes = new TopologyNodesEntity().GetByGroupId((Int64)(Convert.ToInt64(data.groupId)));
                 List<TopologyEdges> edges = new TopologyEdgesEntity().GetByGroupId((Int64)(Convert.ToInt64(data.groupId)));
-                // Existing nodes and edges are deleted before the new ones are built, so an
-                // exception while reading data.nodes or data.edges below leaves the group's layout
-                // removed.
-                if (nodes.Count() != 0)
-                {
-                    new TopologyNodesEntity().DeleteRange(nodes);
-                }
-
-                if (edges.Count() != 0)
-                {
-                    new TopologyEdgesEntity().DeleteRange(edges);
-                }
-
                 // The group id is parsed to Int64, then widened to double because the entity
                 // groupId fields take a double.
                 double groupId = (Int64)(Convert.ToInt64(data.groupId));
@@ -50,8 +37,8 @@ namespace apiCore.DBService
                     tempNodeList.Add(tempNode);
                 }
 
-                // data.edges is read without a null check; a missing edges field throws here and
-                // the error text is returned.
+                // data.edges is read without a null check; a missing edges field throws here, the
+                // error text is returned and the stored layout is kept.
                 for (int a = 0; a < data.edges.Length; a++)
                 {
                     TopologyEdges tempEdge = new TopologyEdges();
@@ -60,6 +47,18 @@ namespace apiCore.DBService
                     tempEdge.groupId = groupId;
                     tempEdge.remotePortName = (String)(data.edges[a].remotePortName);
                     tempEdgeList.Add(tempEdge);
+                }
+
+                // Existing nodes and edges are deleted only once the new ones are built, so an
+                // exception while reading data.nodes or data.edges above leaves the layout as it was.
+                if (nodes.Count() != 0)
+                {
+                    new TopologyNodesEntity().DeleteRange(nodes);
+                }
+
+                if (edges.Count() != 0)
+                {
+                    new TopologyEdgesEntity().DeleteRange(edges);
                 }
 
                 // Both lists are inserted even if the first insert fails, and only the combined
