@@ -57,6 +57,11 @@ namespace apiCore.Tests
             Assert.Equal("port", saved[0]["type"]);
             Assert.Equal("off", saved[0]["status"]);
             Assert.Equal("on", saved[1]["status"]);
+
+            Assert.Equal(true, await alarms.SetDeviceAlarmSettings(Obj("portInfo", Obj("Port2", "on"), "powerInfo", Obj("Port1", "on"), "MACAddress", mac)));
+            saved = Js(await alarms.GetDeviceAlarmSettings(Obj("MACAddress", mac)));
+            Assert.Equal(4, saved.Length);
+            Assert.Equal(new object[] { "port", "Port1", "off" }, new object[] { saved[0]["type"], saved[0]["name"], saved[0]["status"] });
         }
 
         [Fact]

@@ -58,9 +58,8 @@ namespace apiCore.DBService
                     if (device.Count() == 1)
                     {
                         List<Alarm> arl = new AlarmEntity().GetByDeviceId(Convert.ToInt64(device.FirstOrDefault().deviceId));
-                        // Any stored alarm for the device switches the whole request to update
-                        // mode, so port and power entries are never inserted and updated in one
-                        // call.
+                        // Any stored alarm for the device switches the request to update mode,
+                        // where each entry is matched by name and type.
                         if (arl.Count() == 0)
                         {
                             List<Alarm> tmpArl = new List<Alarm>();
@@ -103,7 +102,7 @@ namespace apiCore.DBService
                             {
                                 Alarm a = new Alarm
                                 {
-                                    alarmId = arl.Find(x => x.name == portName.Key).alarmId,
+                                    alarmId = arl.Find(x => x.name == portName.Key && x.type == "port")?.alarmId ?? 0,
                                     type = "port",
                                     name = portName.Key,
                                     status = portName.Value.ToString(),
@@ -116,7 +115,7 @@ namespace apiCore.DBService
                             {
                                 Alarm a = new Alarm
                                 {
-                                    alarmId = arl.Find(x => x.name == powerName.Key).alarmId,
+                                    alarmId = arl.Find(x => x.name == powerName.Key && x.type == "power")?.alarmId ?? 0,
                                     type = "power",
                                     name = powerName.Key,
                                     status = powerName.Value.ToString(),
@@ -125,7 +124,9 @@ namespace apiCore.DBService
                                 tmpArl.Add(a);
                             }
 
-                            bool insertAlarm = new AlarmEntity().UpdateRange(tmpArl);
+                            // Entries not stored yet keep alarmId 0 and are inserted; the rest are
+                            // updated.
+                            bool insertAlarm = new AlarmEntity().UpdateRange(tmpArl.Where(x => x.alarmId != 0)) && new AlarmEntity().InsertRange(tmpArl.Where(x => x.alarmId == 0)).success;
 
                             return insertAlarm;
                         }
