@@ -64,6 +64,8 @@ namespace apiCore.Tests
             Assert.Equal("sw1\0", Encoding.ASCII.GetString(config, 90, 4));
             Assert.Null(await protocol.GetConfigPacket(Obj("MACAddress", "13:14:15:16:17:18", "oldIPAddress", "10.0.0.300",
                 "newIPAddress", "10.0.0.6", "netmask", "255.255.0.0", "gateway", "10.0.0.1", "hostname", "sw1", "username", "admin", "password", "pw")));
+            Assert.Null(await protocol.GetConfigPacket(Obj("MACAddress", "13:14:15:16:17:18", "oldIPAddress", "10.0.0.5",
+                "newIPAddress", "10.0.0.6", "netmask", "255.255.0.0", "gateway", "10.0.0.1", "hostname", "sw1", "username", "administrator", "password", "secret")));
         }
 
         [Fact]

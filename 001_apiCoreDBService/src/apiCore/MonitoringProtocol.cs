@@ -124,9 +124,12 @@ namespace apiCore
                 // Set after the hostname loop; a hostname cannot reach 70 because it starts at 90.
                 packet[70] = 0x02; // Get all information at config assignment
 
-                // Bytes from 71 upward; a username plus password longer than 18 chars runs past 89
-                // into the hostname written above. Convert.ToByte throws on any char above 255,
-                // and the catch turns that into a null packet.
+                // Bytes 71 to 89 hold username, space and password; a username plus password
+                // longer than 18 chars would run into the hostname at 90, so no packet is built.
+                // Convert.ToByte throws on any char above 255, and the catch turns that into a
+                // null packet.
+                if (config.username.Length + config.password.Length > 18)
+                    return null;
                 pos = 71; // username, space, password
                 foreach (char ch in config.username)
                 {
