@@ -59,6 +59,7 @@ namespace apiCore.Tests
             Assert.Equal(false, Js(await snmpManagement.GetSNMPInitialData(null))["isPrecheck"]);
 
             Assert.Equal(true, await snmpManagement.SetSnmpSettings(Obj(snmp)));
+            Assert.Equal(false, await snmpManagement.SetSnmpSettings(Obj(With(snmp, "SNMPPollInterval", "abc"))));
 
             dynamic saved = Js(await snmpManagement.GetSnmpSettings(null));
             Assert.Equal("v3", saved["version"]);

@@ -114,7 +114,8 @@ namespace apiCore.DBService
                     new Configuration
                     {
                         // Each row reuses the stored configId so UpdateRange changes the existing
-                        // rows; a missing name throws and the catch returns false.
+                        // rows; a missing name or a non-numeric number throws and the catch
+                        // returns false.
                         configId = configuration.Find(x => x.name == "defaultUsername").configId, section = "Advanced", name="defaultUsername",
                         value = data.defaultUsername
                     },
@@ -126,22 +127,22 @@ namespace apiCore.DBService
                     new Configuration
                     {
                         configId = configuration.Find(x => x.name == "offlinePollInterval").configId, section = "Advanced", name="offlinePollInterval",
-                        value = Convert.ToString(data.offlinePollInterval)
+                        value = Convert.ToString(Convert.ToInt32(data.offlinePollInterval))
                     },
                     new Configuration
                     {
                         configId = configuration.Find(x => x.name == "offlineTimeout").configId, section = "Advanced", name="offlineTimeout",
-                        value = Convert.ToString(data.offlineTimeout)
+                        value = Convert.ToString(Convert.ToInt32(data.offlineTimeout))
                     },
                     new Configuration
                     {
                         configId = configuration.Find(x => x.name == "fwUpdateBatchQuantity").configId, section = "Advanced", name="fwUpdateBatchQuantity",
-                        value = Convert.ToString(data.fwUpdateBatchQuantity)
+                        value = Convert.ToString(Convert.ToInt32(data.fwUpdateBatchQuantity))
                     },
                     new Configuration
                     {
                         configId = configuration.Find(x => x.name == "fwUpdateConnTimeout").configId, section = "Advanced", name="fwUpdateConnTimeout",
-                        value = Convert.ToString(data.fwUpdateConnTimeout)
+                        value = Convert.ToString(Convert.ToInt32(data.fwUpdateConnTimeout))
                     },
                 };
 

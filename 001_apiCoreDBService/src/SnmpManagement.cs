@@ -218,13 +218,14 @@ namespace apiCore.DBService
                 List<Configuration> snmpConfigList = new List<Configuration>();
 
                 // Each row reuses the stored configId so UpdateRange overwrites the existing row;
-                // a missing key makes Find return null and the catch returns false.
+                // a missing key makes Find return null, and a flag or number that does not convert
+                // throws, so the catch returns false and nothing is saved.
                 snmpConfigList.Add(new Configuration()
                 {
                     configId = configuration.Find(x => x.name == "isEnable").configId,
                     section = "SNMP",
                     name = "isEnable",
-                    value = Convert.ToString(data.isEnable)
+                    value = Convert.ToString(Convert.ToBoolean(data.isEnable))
                 });
 
                 // isIpFixed is not taken from the request and is always saved as "false".
@@ -241,7 +242,7 @@ namespace apiCore.DBService
                     configId = configuration.Find(x => x.name == "SNMPPollInterval").configId,
                     section = "SNMP",
                     name = "SNMPPollInterval",
-                    value = Convert.ToString(data.SNMPPollInterval)
+                    value = Convert.ToString(Convert.ToInt32(data.SNMPPollInterval))
                 });
 
                 snmpConfigList.Add(new Configuration()
@@ -249,7 +250,7 @@ namespace apiCore.DBService
                     configId = configuration.Find(x => x.name == "ICMPTimeout").configId,
                     section = "SNMP",
                     name = "ICMPTimeout",
-                    value = Convert.ToString(data.ICMPTimeout)
+                    value = Convert.ToString(Convert.ToInt32(data.ICMPTimeout))
                 });
 
                 snmpConfigList.Add(new Configuration()
@@ -257,7 +258,7 @@ namespace apiCore.DBService
                     configId = configuration.Find(x => x.name == "SNMPTimeout").configId,
                     section = "SNMP",
                     name = "SNMPTimeout",
-                    value = Convert.ToString(data.SNMPTimeout)
+                    value = Convert.ToString(Convert.ToInt32(data.SNMPTimeout))
                 });
 
                 snmpConfigList.Add(new Configuration()
@@ -289,7 +290,7 @@ namespace apiCore.DBService
                     configId = configuration.Find(x => x.name == "isPrecheck").configId,
                     section = "SNMP",
                     name = "isPrecheck",
-                    value = Convert.ToString(data.isPrecheck)
+                    value = Convert.ToString(Convert.ToBoolean(data.isPrecheck))
                 });
 
 
