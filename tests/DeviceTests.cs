@@ -88,6 +88,7 @@ namespace apiCore.Tests
         {
             Authentication.isValid = true;
             var iface = new IFaceManagement();
+            Assert.Equal(0, Js(await iface.GetIFace(null))["activeIndex"]);
             Assert.Equal("default", Js(await iface.GetCurrentNetworkInterface(null))["name"]);
             dynamic list = Js(await iface.GetIFace(null));
             Assert.Equal(0, list["activeIndex"]);

@@ -109,9 +109,8 @@ namespace apiCore.DBService
 
             List<Configuration> configuration = new ConfigurationEntity().GetConfigurationBySection("networkInterface");
             // Unlike GetCurrentNetworkInterface, this read runs outside the try and does not
-            // create a missing section. An empty section makes FirstOrDefault return null and the
-            // call throws to the caller.
-            string[] values = configuration.FirstOrDefault().value.Split(';');
+            // create a missing section; an empty section reads as the default entry.
+            string[] values = (configuration.FirstOrDefault()?.value ?? "default;0.0.0.0").Split(';');
             string ifaceName = values[0];
             string ifaceIP = values[1];
 
