@@ -21,8 +21,7 @@ namespace apiCore.DBService
 
         public async Task<object> UpdateCustomEventLog(dynamic data)
         {
-            // Unauthenticated callers get false, while every other failure path returns null or
-            // the exception, so callers have to tell these three results apart.
+            // Unauthenticated callers get false, while every other failure path returns null.
             if (!Authentication.isValid) return false;
 
             try
@@ -77,8 +76,7 @@ namespace apiCore.DBService
                     {
                         // Indexes 0, 1 and 4 look up the bare eventSpecific name, and the stored
                         // message is that same name rather than data.msg. An index above 4 throws
-                        // IndexOutOfRangeException, which the catch turns into a returned
-                        // exception.
+                        // IndexOutOfRangeException, which the catch turns into null.
                         List<RegisterEvent> registeredEvent = new RegisterEventEntity().GetByEventCondition(eventSpecific[Convert.ToInt64(data.specific)], data.sourceIP);
 
                         if (registeredEvent.Count > 0)
@@ -114,10 +112,9 @@ namespace apiCore.DBService
                     return null;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                // The exception is returned as the result rather than thrown.
-                return e;
+                return null;
             }
         }
     }

@@ -43,10 +43,9 @@ namespace apiCore.DBService
                     {
                         query = query.Where(x => Convert.ToDateTime(x.createAt) <= Convert.ToDateTime(data.le));
                     }
-                    // The query is deferred, so the filters, including both date conversions, run
-                    // only when the caller enumerates it, outside this try block. A conversion
-                    // error then reaches the caller instead of being returned below.
-                    return query;
+                    // The list is built here, so a date that does not convert throws inside this
+                    // try block and is returned below.
+                    return query.ToList();
                 }
                 else if (data.type == "trap")
                 {
@@ -66,7 +65,7 @@ namespace apiCore.DBService
                     {
                         query = query.Where(x => Convert.ToDateTime(x.createAt) <= Convert.ToDateTime(data.le));
                     }
-                    return query;
+                    return query.ToList();
                 }
                 else if (data.type == "syslog")
                 {
@@ -86,7 +85,7 @@ namespace apiCore.DBService
                     {
                         query = query.Where(x => Convert.ToDateTime(x.createAt) <= Convert.ToDateTime(data.le));
                     }
-                    return query;
+                    return query.ToList();
                 }
                 else if (data.type == "custom")
                 {
@@ -107,7 +106,7 @@ namespace apiCore.DBService
                     {
                         query = query.Where(x => Convert.ToDateTime(x.createAt) <= Convert.ToDateTime(data.le));
                     }
-                    return query;
+                    return query.ToList();
                 }
 
                 // Any other type value, including null, ends here.

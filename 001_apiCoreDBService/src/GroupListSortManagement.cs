@@ -42,7 +42,9 @@ namespace apiCore.DBService
                 // 兼容功能
                 if (configuration.Find(x => x.name == "grouplist").value == "unGrouped")
                 {
-                    // The stored value "unGrouped" is rewritten to an empty string in the store.
+                    // The stored value "unGrouped" is rewritten to an empty string in the store,
+                    // and the empty string is what is returned.
+                    configuration.Find(x => x.name == "grouplist").value = "";
                     new ConfigurationEntity().Update(new Configuration
                     {
                         configId = configuration.Find(x => x.name == "grouplist").configId,

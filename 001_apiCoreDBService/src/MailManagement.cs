@@ -59,7 +59,7 @@ namespace apiCore.DBService
             try
             {
                 if (data.isOpen == null || data.service == null || data.username == null || data.password == null) { return false; }
-                if (data.service == "Other" && data.host == null && data.port == null) { return false; }
+                if (data.service == "Other" && (data.host == null || data.port == null)) { return false; }
                 var ConfigList = new ConfigurationEntity().GetConfigurationBySection("mailServer");
                 if (ConfigList.Count() == 0) { return false; }
                 var mailConfigList = new List<Configuration>();

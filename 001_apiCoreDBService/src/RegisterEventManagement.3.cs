@@ -54,8 +54,8 @@ namespace apiCore.DBService
                         List<RegisterEvent> r = new RegisterEventEntity().GetAllData().Where(x => x.rEventId == id).ToList();
                         var re = new RegisterEvent();
                         re.rEventId = id;
-                        // The creation time is reset to the current time on every update.
-                        re.rCreateAt = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                        // The creation time is kept from the stored rule.
+                        re.rCreateAt = r[0].rCreateAt;
                         re.rEventName = data.eventName;
                         re.rSeverity = data.severity;
                         re.rEventCondition = data.eventCondition;
