@@ -63,7 +63,7 @@ namespace apiCore.DBService
                 var ConfigList = new ConfigurationEntity().GetConfigurationBySection("mailServer");
                 if (ConfigList.Count() == 0) { return false; }
                 var mailConfigList = new List<Configuration>();
-                mailConfigList.Add(new Configuration { configId = ConfigList.Find(x => x.name == "isOpen").configId,section = "mailServer", name = "isOpen", value = Convert.ToString(data.isOpen) });
+                mailConfigList.Add(new Configuration { configId = ConfigList.Find(x => x.name == "isOpen").configId,section = "mailServer", name = "isOpen", value = Convert.ToString(Convert.ToBoolean(data.isOpen)) });
                 mailConfigList.Add(new Configuration { configId = ConfigList.Find(x => x.name == "service").configId, section = "mailServer", name = "service", value = data.service });
                 mailConfigList.Add(new Configuration { configId = ConfigList.Find(x => x.name == "host").configId, section = "mailServer", name = "host", value = data.host });
                 mailConfigList.Add(new Configuration { configId = ConfigList.Find(x => x.name == "port").configId, section = "mailServer", name = "port", value = data.port });
